@@ -24,9 +24,9 @@ public class AnimatedCenteredScrollRect : MonoBehaviour
 
 	public void RecenterScrollView(GameObject targetScrollObject) {
 
-		// The sibling index is used directly as a normalized target; for example index 1 gives
-		// position 1.0, the right edge.
-		_target = targetScrollObject.transform.GetSiblingIndex();
+		// The target is the item's place in the content: its index over the last index, so the
+		// first item gives 0 and the last 1.
+		_target = (float)targetScrollObject.transform.GetSiblingIndex() / Mathf.Max(1, _scroll.content.childCount - 1);
 		_lerp = true;
 	}
 
@@ -35,9 +35,9 @@ public class AnimatedCenteredScrollRect : MonoBehaviour
 			_scroll.horizontalNormalizedPosition = Mathf.Lerp(_scroll.horizontalNormalizedPosition, _target, SnapSpeed * Time.deltaTime);
 
 
-			// Stops lerping once within about 0.1 of the target, so the final position can stay up
-			// to that far away.
+			// Once within about 0.1 of the target the scroll is set on it and the lerp stops.
 			if(Mathf.Abs(_scroll.horizontalNormalizedPosition - _target) < 0.1001f) {
+				_scroll.horizontalNormalizedPosition = _target;
 				_lerp = false;
 			}
 		}

@@ -43,6 +43,7 @@ public class NicknameLayoutBehavior:MonoBehaviour {
 	}
 
 	private void Awake() {
+		AvatarsSpritesList.ForEach(item => Instantiate(AvatarPrefab, ScrollContent).GetComponent<GameAvatar>().Init(item.avatar, item.Sprite));
 		ShowLayout();
 	}
 

@@ -10,7 +10,9 @@ using UI.Menu;
 
 public static class ServerConstants
 {
-    public static string SERVER_URL { get { return "http://203.0.113.10:8111/game"; } }
+    public static string SERVER_HOST { get { return Environment.GetEnvironmentVariable("GAME_SERVER_HOST") ?? "203.0.113.10"; } }
+
+    public static string SERVER_URL { get { return "http://" + SERVER_HOST + ":8111/game"; } }
 
     public static string REGISTER_USER_URL = SERVER_URL + "/profile/login/";
     public static string REGISTER_USER_REQUEST { get { return REGISTER_USER_URL + GetUniqueDeviceID_MD5Hash(); } }

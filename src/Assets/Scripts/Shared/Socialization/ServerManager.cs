@@ -68,7 +68,7 @@ namespace Assets.Scripts.Shared.Socialization
             try
             {
                 UnityEngine.Debug.Log("MESSAGE = " + Message);
-                HTTPRequest requestAddContent = new HTTPRequest(new System.Uri("http://203.0.113.10:8085/lick/save"), HTTPMethods.Post, new OnRequestFinishedDelegate((req, resp) =>
+                HTTPRequest requestAddContent = new HTTPRequest(new System.Uri("http://" + ServerConstants.SERVER_HOST + ":8085/lick/save"), HTTPMethods.Post, new OnRequestFinishedDelegate((req, resp) =>
                 {
 
                     logResponse(req, resp);

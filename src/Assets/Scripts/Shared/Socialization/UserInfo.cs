@@ -28,9 +28,8 @@ namespace Assets.Scripts.Shared.Socialization
 
         public string UserName 
         {
-            // A non-empty Constants.USER_NICKNAME overrides every user's name, not only the
-            // player's.
-            get { return string.IsNullOrEmpty(Constants.USER_NICKNAME) ? _userName :  Constants.USER_NICKNAME;} 
+            // A non-empty Constants.USER_NICKNAME overrides the player's own name only.
+            get { return !IsPlayer || string.IsNullOrEmpty(Constants.USER_NICKNAME) ? _userName :  Constants.USER_NICKNAME;} 
             set { _userName = value; }
         }
 

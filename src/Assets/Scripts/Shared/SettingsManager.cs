@@ -1,0 +1,35 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Shared
+{
+    /// <summary>
+    /// The game's settings, kept across starts in PlayerPrefs.
+    /// </summary>
+    public static class SettingsManager
+    {
+        public static bool HasKey(string key)
+        {
+            return PlayerPrefs.HasKey(key);
+        }
+
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            return PlayerPrefs.GetInt(key, defaultValue);
+        }
+
+        public static void SetInt(string key, int value)
+        {
+            PlayerPrefs.SetInt(key, value);
+        }
+
+        public static string GetString(string key, string defaultValue = "")
+        {
+            return PlayerPrefs.GetString(key, defaultValue);
+        }
+
+        public static void SetString(string key, string value)
+        {
+            PlayerPrefs.SetString(key, value);
+        }
+    }
+}

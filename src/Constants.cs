@@ -1,0 +1,7 @@
+public static class Constants
+{
+    public static string USER_NICKNAME
+    {
+        get { return User.UserName; }
+    }
+}
