@@ -104,7 +104,7 @@ static class Program
     static void Main(string[] args)
     {
         Scene.Build(args.Length > 0 ? int.Parse(args[0]) : 1);
-        Engine.Step(0);
+        Engine.Step(Engine.FrameTime);
         Console.WriteLine(Engine.Render());
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
