@@ -29,10 +29,12 @@ public static class Player
         return Engine.Objects.Where(g => g.activeInHierarchy && g.name == parts[0]).ElementAtOrDefault(parts.Length > 1 ? int.Parse(parts[1]) : 0);
     }
 
+    /// <summary>The arrows on screen.</summary>
+    public static Arrow[] Arrows() =>
+        Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Arrow>()).Where(a => a != null).ToArray();
+
     /// <summary>The arrow nearest the centre line.</summary>
-    public static Arrow NearestArrow() =>
-        Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Arrow>()).Where(a => a != null)
-            .OrderBy(a => Math.Abs(a.transform.position.y)).FirstOrDefault();
+    public static Arrow NearestArrow() => Arrows().OrderBy(a => Math.Abs(a.transform.position.y)).FirstOrDefault();
 
     public static void Do(string line)
     {

@@ -12,7 +12,7 @@ using static UI.Arrow.BaseArrow.ARROW_TYPES;
 /// <summary>One test a job, through the start's scene.</summary>
 public class JobTests : GameTest
 {
-    static Arrow[] Arrows() => Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Arrow>()).Where(a => a != null).ToArray();
+    static Arrow[] Arrows() => Player.Arrows();
 
     [Fact]
     public void LevelPlays()

@@ -144,7 +144,15 @@ namespace UnityEngine
             if (!g.activeInHierarchy) return;
             foreach (var x in Tree(g, false).ToList())
                 foreach (var b in x.components.OfType<MonoBehaviour>().ToList())
-                    if (b.live) { b.live = false; b.coroutines.Clear(); b.Send("OnDisable"); }
+                    Disable(b);
+        }
+
+        static void Disable(MonoBehaviour b)
+        {
+            if (!b.live) return;
+            b.live = false;
+            b.coroutines.Clear();
+            b.Send("OnDisable");
         }
 
         internal static void DestroyNow(Object obj)
@@ -166,9 +174,8 @@ namespace UnityEngine
             }
             if (obj is MonoBehaviour m)
             {
-                if (m.live) { m.live = false; m.Send("OnDisable"); }
+                Disable(m);
                 if (m.awoken) m.Send("OnDestroy");
-                m.coroutines.Clear();
             }
             if (obj is Component comp) comp.gameObject.components.Remove(comp);
             obj.destroyed = true;
