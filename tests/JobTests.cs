@@ -81,6 +81,11 @@ public class JobTests : GameTest
         Play(a => n++ != 0, 2);
         Assert.Equal("", Text("Bonus"));
         Assert.Equal(0f, BonusTextBehavior.ComboSpeed);
+
+        while (MovesUpdater.MovesLeft > 30) Play(a => true, 1);
+        n = 0;
+        Play(a => n++ != 0, 2);
+        Assert.Equal(2.8f / (3.5f + 0.4f), Find("ArrowGenerator").GetComponent<BaseArrowGenerator>().GenArrowWaitPeriod, 4);
     }
 
     [Fact]
@@ -141,6 +146,13 @@ public class JobTests : GameTest
         Player.Do("click NicknameLayout(Clone) OnSaveBtnClick");
         Assert.NotNull(Find("NicknameLayout(Clone)"));
         Assert.Equal("Zed", User.UserName);
+
+        WriteAccount();
+        Player.Do("click Settings OnFacebookLoginBtnClick");
+        Player.Do("set NicknameInput Zed");
+        Player.Do("set AvatarScroll 0.3");
+        Player.Do("click NicknameLayout(Clone) OnSaveBtnClick");
+        Assert.Contains("<internalAvatar>1</internalAvatar>", File.ReadAllText(PlayerInfo.FullUserPathSave));
     }
 
     [Fact]

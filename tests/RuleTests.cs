@@ -62,17 +62,18 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void RecordsTableTakesThePlayersScoreAndSkipsBadResponses()
+    public void RecordsTableTakesThePlayersScoreAndIsEmptyOnBadResponses()
     {
         Start();
         FacebookManager.Instance.PlayerInfo.FacebookUserID = "fb-me";
         EndGameBehavior.Scores = 50;
         Dictionary<string, int> got = null;
+        // Status 0: the request failed and there is no response.
         void Parse(int status, string text)
         {
             got = null;
             typeof(ServerManager).GetMethod("parseRecordsTable", BindingFlags.NonPublic | BindingFlags.Static)
-                .Invoke(null, new object[] { new HTTPResponse { StatusCode = status, DataAsText = text }, (Action<Dictionary<string, int>>)(d => got = d) });
+                .Invoke(null, new object[] { status == 0 ? null : new HTTPResponse { StatusCode = status, DataAsText = text }, (Action<Dictionary<string, int>>)(d => got = d) });
         }
 
         Parse(200, "[{\"fbId\":\"fb-me\",\"score\":0},{\"fbId\":\"fb-ann\",\"score\":70},{\"fbId\":\"fb-bob\"}]");
@@ -80,7 +81,9 @@ public class RuleTests : GameTest
         Parse(200, "[{\"fbId\":\"fb-me\",\"score\":80}]");
         Assert.Equal(80, got["fb-me"]);
         Parse(500, "[]");
-        Assert.Null(got);
+        Assert.Empty(got);
+        Parse(0, null);
+        Assert.Empty(got);
         Parse(200, "not json");
         Assert.Empty(got);
     }

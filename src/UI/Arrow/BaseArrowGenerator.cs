@@ -130,12 +130,12 @@ namespace UI.Arrow {
             // down to 0.
             if(movesLeft <= 30 && movesLeft >= 20 && movesLeft%5 == 0) {
 
-				arrowSpeed += 0.4f;
+				_arrrowSpeed += 0.4f;
             }
 
             if(movesLeft <= 10 && movesLeft >= 0 ) {
 
-				arrowSpeed += 0.2f;
+				_arrrowSpeed += 0.2f;
             }
         }
 

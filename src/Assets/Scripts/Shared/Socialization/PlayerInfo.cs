@@ -12,7 +12,8 @@ namespace Assets.Scripts.Shared.Socialization
     {
         public PlayerInfo()
         {
-            AvatarTexture = new Texture2D((int) FacebookManager.AvatarSize.x, (int) FacebookManager.AvatarSize.y);
+            if (AvatarTexture == null)
+                AvatarTexture = new Texture2D((int) FacebookManager.AvatarSize.x, (int) FacebookManager.AvatarSize.y);
         }
 
         public static bool IsPlayerSaveExist
@@ -33,15 +34,15 @@ namespace Assets.Scripts.Shared.Socialization
         }
 
         /// <summary>
-        /// Facebook login takes priority over IsPlayer, so a logged-in session reads and writes the
-        /// shared "friends" file even for the player.
+        /// The player always has its own file; while logged in, a Facebook friend is stored one
+        /// file per Facebook ID.
         /// </summary>
         private string SaveFileName
         {
             get
             {
-                if (MonoSingleton<FacebookManager>.Instance != null && MonoSingleton<FacebookManager>.Instance.IsLoggedInPlugin)
-                    return FriendPathSave;
+                if (!IsPlayer && !string.IsNullOrEmpty(FacebookUserID) && MonoSingleton<FacebookManager>.Instance != null && MonoSingleton<FacebookManager>.Instance.IsLoggedInPlugin)
+                    return FriendPathSave + FacebookUserID + ".xml";
                 if (IsPlayer)
                     return FullUserPathSave;
 
@@ -167,7 +168,7 @@ namespace Assets.Scripts.Shared.Socialization
 
             Debug.Log("loadAvatarCoroutine Android part");
             byte[] content = null;
-            using (var www = new WWW(path))
+            using (var www = new WWW(path.Contains("://") ? path : "file://" + path))
             {
                 yield return www;
                 content = www.bytes;

@@ -96,8 +96,11 @@ namespace Assets.Scripts.Shared.Socialization
         static void parseRecordsTable(HTTPResponse response, Action<Dictionary<string, int>> OnPlayerScoresLoaded)
         {
             Dictionary<string, int> scores = new Dictionary<string, int>();
-            if (response.StatusCode != 200 || string.IsNullOrEmpty(response.DataAsText))
+            if (response == null || response.StatusCode != 200 || string.IsNullOrEmpty(response.DataAsText))
+            {
+                OnPlayerScoresLoaded.CallAction(scores);
                 return;
+            }
             try
             {
                 var data = Json.Deserialize(response.DataAsText) as Dictionary<string, object>;
