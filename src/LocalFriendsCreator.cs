@@ -72,8 +72,7 @@ public class LocalFriendsCreator : MonoBehaviour
                 InfoState = UserInfoState.IS_READY,
                 ImageState = UserInfoState.IS_READY
             };
-            // Saved under HardwareID unless Facebook is logged in, in which case every rival is
-            // written to the same friends file.
+            // Saved in a file of its own, under HardwareID.
             playerInfo.SavePlayerInfo();
 
             _friendsList.Add(playerInfo);
