@@ -16,20 +16,20 @@ public class BackgroundAnimBehavior:MonoBehaviour {
 	[SerializeField]
 	private Image SpecialBg;
 
-	bool isBackgdoundAnimPlayed;
+	bool isBackgroundAnimPlayed;
 
 	public void Init() {
 
         ResetColor();
-        isBackgdoundAnimPlayed = false;
+        isBackgroundAnimPlayed = false;
         }
 
 	public void PlayBgAnim() {
 
 		// Plays once per Init; later calls do nothing until Init or Dispose clears the flag.
-		if(!isBackgdoundAnimPlayed) {
+		if(!isBackgroundAnimPlayed) {
 
-			isBackgdoundAnimPlayed = true;		
+			isBackgroundAnimPlayed = true;		
 
 			// With the user's background hidden, the default and special animations play instead
 			// of the user one.
@@ -53,7 +53,7 @@ public class BackgroundAnimBehavior:MonoBehaviour {
 
 	public void Dispose() {
 
-        isBackgdoundAnimPlayed = false;
+        isBackgroundAnimPlayed = false;
 
         BgAnimator.Stop();
 		SpecialBgAnimator.Stop();

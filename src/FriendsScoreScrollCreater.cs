@@ -46,11 +46,11 @@ public class FriendsScoreScrollCreater : MonoBehaviour
         {
             GameObject item = Instantiate(scoreScrollItem);
             item.transform.SetParent(contentTransform,false);
-            ScoreScrollItem scorletItem = item.GetComponent<ScoreScrollItem>();
-            scorletItem.Init(playerScore.info);
-            scorletItem.SetScore(playerScore.score);
-            scorletItem.transform.position = Vector3.zero;
-            _scoreScrollItems.Add(scorletItem);
+            ScoreScrollItem scrollItem = item.GetComponent<ScoreScrollItem>();
+            scrollItem.Init(playerScore.info);
+            scrollItem.SetScore(playerScore.score);
+            scrollItem.transform.position = Vector3.zero;
+            _scoreScrollItems.Add(scrollItem);
         }
         RecenterScroll();
     }
@@ -66,10 +66,10 @@ public class FriendsScoreScrollCreater : MonoBehaviour
         scrollSnap.itemsVisibleAtOnce = 3;
         scrollSnap.direction = ScrollSnap.ScrollDirection.Horizontal;
 
-        StartCoroutine(RecenterScrollCorutune());
+        StartCoroutine(RecenterScrollCoroutine());
     }
 
-    System.Collections.IEnumerator RecenterScrollCorutune()
+    System.Collections.IEnumerator RecenterScrollCoroutine()
     {
         yield return new WaitForSeconds(2f);
         ScoreScrollItem ScoreItem = contentTransform.GetComponentsInChildren<ScoreScrollItem>().ToList().Find(item => item.IsPlayer);

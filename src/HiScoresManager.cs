@@ -55,7 +55,7 @@ public static class HiScoresManager
         var max = (int)Mathf.Floor(level < maxLevel ? (maxScore / scoreMultiplier) * (0.5f + 0.5f * level / maxLevel) : (float)maxScore / scoreMultiplier);
         if (forcedMax > 0)
             max = (int)Mathf.Floor(forcedMax / scoreMultiplier) - 1;
-        return Mathf.Max(min, scoreMultiplier * haussIntRange(min, max, 2.5f));
+        return Mathf.Max(min, scoreMultiplier * gaussIntRange(min, max, 2.5f));
     }
 
     private static void initRandomState(int id, int level, int updates = 0)
@@ -76,7 +76,7 @@ public static class HiScoresManager
     /// Averages 2.5 uniform draws to bias values toward the middle of [min, max); with 2 whole
     /// draws plus half of a third, the sum is divided by 2.5.
     /// </summary>
-    private static int haussIntRange(int min, int max, float range)
+    private static int gaussIntRange(int min, int max, float range)
     {
         var rangeFloor = (int)Mathf.Floor(range);
         var rangeFraction = range - rangeFloor;

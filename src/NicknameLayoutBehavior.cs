@@ -56,13 +56,13 @@ public class NicknameLayoutBehavior:MonoBehaviour {
 		InputField.text = User.UserName;
 
 
-		StartCoroutine(RecenterCorutine());
+		StartCoroutine(RecenterCoroutine());
 	}
 
 	/// <summary>
 	/// The half-second delay gives the scroll layout time to build before the page change.
 	/// </summary>
-	IEnumerator RecenterCorutine() {
+	IEnumerator RecenterCoroutine() {
 		yield return new WaitForSeconds(0.5f);
 
 		int posToCentered = CenteredPos;

@@ -39,7 +39,7 @@ public class Scorer
     {
         int levelIndex = getCurrentLevelIndex();
         addPlayerScore(playerInfoWithScores);
-        if (isExistSavedFrendsScore(levelIndex))
+        if (isExistSavedFriendsScore(levelIndex))
         {
             loadScoresFromSave(levelIndex, playerInfoWithScores);
             saveFriendsScores(levelIndex, playerInfoWithScores);
@@ -112,7 +112,7 @@ public class Scorer
         }
     }
 
-    bool isExistSavedFrendsScore(int levelIndex)
+    bool isExistSavedFriendsScore(int levelIndex)
     {
         return File.Exists(LocalFriendsCreator.GetFullPathToSaveScoreFile(levelIndex));
     }

@@ -41,15 +41,15 @@ public static class ServerConstants
     public static string GET_SCORE_TABLE_URL = SERVER_URL + "/highscore/result/";
     public static string GET_SCORE_TABLE_REQUEST { get { return GET_SCORE_TABLE_URL + GetUniqueDeviceID_MD5Hash() + "?level=" + GameController.Instance.CurrentLevel.NumberLevel; } }
 
-    static string _iserID = string.Empty;
+    static string _userID = string.Empty;
 
     public static string GetUniqueDeviceID_MD5Hash()
     {
-        if (string.IsNullOrEmpty(_iserID))
+        if (string.IsNullOrEmpty(_userID))
         {
-            _iserID = Extensions.CalculateMD5Hash(SystemInfo.deviceUniqueIdentifier);
+            _userID = Extensions.CalculateMD5Hash(SystemInfo.deviceUniqueIdentifier);
         }
-        return _iserID;
+        return _userID;
     }
 
     static int _uniqueLocalUserID = -1;

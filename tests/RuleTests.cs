@@ -118,7 +118,7 @@ public class RuleTests : GameTest
         var arrows = Level.LevelGenerator.GetLevelArrowArray;
         Assert.DoesNotContain(UNDEFINED, arrows);
         var spawned = Enumerable.Range(0, arrows.Length + 1).Select(_ => Level.LevelGenerator.ArrowToSpawn).ToList();
-        Assert.Equal(arrows, spawned.Take(arrows.Length).Select(s => s.arroType));
+        Assert.Equal(arrows, spawned.Take(arrows.Length).Select(s => s.arrowType));
         Assert.Equal((arrows[0], 0), spawned.Last());
 
         new Level.LevelGenerator(4);

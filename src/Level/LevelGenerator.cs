@@ -36,7 +36,7 @@ namespace Level
 		/// <summary>
 		/// The next arrow of the level and its position, wrapping to position 0 at the end.
 		/// </summary>
-		public static (BaseArrow.ARROW_TYPES arroType, int pos) ArrowToSpawn
+		public static (BaseArrow.ARROW_TYPES arrowType, int pos) ArrowToSpawn
 		{
 			get
 			{

@@ -144,12 +144,12 @@ namespace UI.Arrow {
 
 					textureBackground.sprite = KissSPrite;
 
-					ChangeRectTranformSize(textureBackground.gameObject);
+					ChangeRectTransformSize(textureBackground.gameObject);
 
                     if(scaleTextureBackground != null) {
 						
 						scaleTextureBackground.sprite = ScaleKissSPrite;
-						ChangeRectTranformSize(scaleTextureBackground.gameObject);
+						ChangeRectTransformSize(scaleTextureBackground.gameObject);
 					}
 
 					break;
@@ -177,7 +177,7 @@ namespace UI.Arrow {
 		/// Adds 40×30 to the KISS sprite's size on falling arrows only; preview arrows keep their
 		/// size. Running Init twice on the same object adds it again.
 		/// </summary>
-		void ChangeRectTranformSize(GameObject go) {
+		void ChangeRectTransformSize(GameObject go) {
 
 			if(isSpecialArrow)
 				return;

@@ -10,17 +10,17 @@ namespace UI.Arrow {
 		public int LevelArrowsCount;
 		public GameObject ArrowPrefab;
 
-		private float _arrrowSpeed;
+		private float _arrowSpeed;
 
 		float arrowSpeed {
 			get {
 
                 // The effective speed includes the current combo bonus, so it changes without any
                 // setter being called.
-                return _arrrowSpeed + BonusTextBehavior.ComboSpeed;
+                return _arrowSpeed + BonusTextBehavior.ComboSpeed;
 
             }
-			set { _arrrowSpeed = value; }
+			set { _arrowSpeed = value; }
 		}
 
         float timer;
@@ -55,7 +55,7 @@ namespace UI.Arrow {
 			// is running.
 			if(!_GeneratingStarted) {
 
-				StartCoroutine(ArrowGeneratorCorutine());
+				StartCoroutine(ArrowGeneratorCoroutine());
 
 			}
 		}
@@ -84,7 +84,7 @@ namespace UI.Arrow {
 
 		}
 
-		IEnumerator ArrowGeneratorCorutine() {
+		IEnumerator ArrowGeneratorCoroutine() {
 
 			_GeneratingStarted = true;
 						
@@ -114,7 +114,7 @@ namespace UI.Arrow {
 
             // The threshold here is >= 12 while the preview uses > 12, so at exactly 12 moves the
             // spawned arrows keep their level type while the preview already shows UP.
-            var type = MovesUpdater.MovesLeft >= 12 ? info.arroType : BaseArrow.ARROW_TYPES.UP;
+            var type = MovesUpdater.MovesLeft >= 12 ? info.arrowType : BaseArrow.ARROW_TYPES.UP;
 
 			arrow.Init(type, info.pos, arrowSpeed);
 
@@ -130,12 +130,12 @@ namespace UI.Arrow {
             // down to 0.
             if(movesLeft <= 30 && movesLeft >= 20 && movesLeft%5 == 0) {
 
-				_arrrowSpeed += 0.4f;
+				_arrowSpeed += 0.4f;
             }
 
             if(movesLeft <= 10 && movesLeft >= 0 ) {
 
-				_arrrowSpeed += 0.2f;
+				_arrowSpeed += 0.2f;
             }
         }
 

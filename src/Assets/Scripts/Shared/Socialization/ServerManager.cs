@@ -14,11 +14,11 @@ namespace Assets.Scripts.Shared.Socialization
         public static void RegisterUser()
         {
             printRequest(ServerConstants.REGISTER_USER_REQUEST);
-            HTTPRequest registerUserRequst = new HTTPRequest(new System.Uri(ServerConstants.REGISTER_USER_REQUEST), HTTPMethods.Get, new OnRequestFinishedDelegate((req, resp) =>
+            HTTPRequest registerUserRequest = new HTTPRequest(new System.Uri(ServerConstants.REGISTER_USER_REQUEST), HTTPMethods.Get, new OnRequestFinishedDelegate((req, resp) =>
             {
                 logResponse(req, resp);
             }));
-            registerUserRequst.Send();
+            registerUserRequest.Send();
         }
 
         static void updateUser(HTTPResponse resp)
@@ -36,31 +36,31 @@ namespace Assets.Scripts.Shared.Socialization
         public static void UpdateUser()
         {
             printRequest(ServerConstants.UPDATE_USER_REQUEST);
-            HTTPRequest updateUserRequst = new HTTPRequest(new System.Uri(ServerConstants.UPDATE_USER_REQUEST), HTTPMethods.Get, new OnRequestFinishedDelegate((req, resp) =>
+            HTTPRequest updateUserRequest = new HTTPRequest(new System.Uri(ServerConstants.UPDATE_USER_REQUEST), HTTPMethods.Get, new OnRequestFinishedDelegate((req, resp) =>
             {
                 logResponse(req, resp);
             }));
-            updateUserRequst.Send();
+            updateUserRequest.Send();
         }
 
         public static void SaveUserScore()
         {
             printRequest("SaveUserScore "+ServerConstants.SAVE_USER_SCORE_REQUEST);
-            HTTPRequest saveUserScoreRequst = new HTTPRequest(new System.Uri(ServerConstants.SAVE_USER_SCORE_REQUEST), HTTPMethods.Get, new OnRequestFinishedDelegate((req, resp) =>
+            HTTPRequest saveUserScoreRequest = new HTTPRequest(new System.Uri(ServerConstants.SAVE_USER_SCORE_REQUEST), HTTPMethods.Get, new OnRequestFinishedDelegate((req, resp) =>
             {
                 logResponse(req, resp);
             }));
-            saveUserScoreRequst.Send();
+            saveUserScoreRequest.Send();
         }
 
         public static void UpdateUserFriendship()
         {
             printRequest(ServerConstants.UPDATE_FRIENDSHIP_REQUEST);
-            HTTPRequest updateUserFriendshipRequst = new HTTPRequest(new System.Uri(ServerConstants.UPDATE_FRIENDSHIP_REQUEST), HTTPMethods.Get, new OnRequestFinishedDelegate((req, resp) =>
+            HTTPRequest updateUserFriendshipRequest = new HTTPRequest(new System.Uri(ServerConstants.UPDATE_FRIENDSHIP_REQUEST), HTTPMethods.Get, new OnRequestFinishedDelegate((req, resp) =>
             {
                 logResponse(req, resp);
             }));
-            updateUserFriendshipRequst.Send();
+            updateUserFriendshipRequest.Send();
         }
 
         public static void SendContent(string Message)
@@ -111,9 +111,9 @@ namespace Assets.Scripts.Shared.Socialization
                     try
                     {
                         var recordInfo = record as Dictionary<string, object>;
-                        var recordScoreInfo = recordInfo["fbId"] as string;
+                        var recordFbId = recordInfo["fbId"] as string;
                         var recordScore = Convert.ToInt32(recordInfo["score"]);
-                        if (recordScoreInfo == FacebookManager.PlayerFbId)
+                        if (recordFbId == FacebookManager.PlayerFbId)
                         {
                             if (recordScore == 0 || recordScore < Scorer.PlayerScore)
                             {
@@ -121,7 +121,7 @@ namespace Assets.Scripts.Shared.Socialization
                             }
                         }
 
-                        scores.Add(recordScoreInfo, recordScore);
+                        scores.Add(recordFbId, recordScore);
 
                     }
                     catch { }
