@@ -65,9 +65,7 @@ public class NicknameLayoutBehavior:MonoBehaviour {
 	IEnumerator RecenterCoroutine() {
 		yield return new WaitForSeconds(0.5f);
 
-		int posToCentered = CenteredPos;
-
-		ScrollSnap.ChangePage(posToCentered);
+		ScrollSnap.ChangePage(CenteredPos);
 	}
 
 	public void CloseLayout() {

@@ -38,7 +38,7 @@ public class ScoreScrollItem : MonoBehaviour
             playerInfo.LoadAvatar();
 
         _rawImage = GetComponentInChildren<RawImage>();
-        _rawImage.texture = playerInfo.AvatarTexture as Texture;
+        _rawImage.texture = playerInfo.AvatarTexture;
     }
 
     public void SetScore(int score)

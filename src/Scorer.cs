@@ -82,15 +82,15 @@ public class Scorer
 
         using (Stream file = new FileStream(fullPathToFile, FileMode.Create))
         {
-            XmlWriter writerOverFile = new XmlTextWriter(file, System.Text.Encoding.UTF8);
-            ((XmlTextWriter)writerOverFile).Formatting = Formatting.Indented;
+            XmlTextWriter writerOverFile = new XmlTextWriter(file, System.Text.Encoding.UTF8);
+            writerOverFile.Formatting = Formatting.Indented;
             serializer.Serialize(writerOverFile, levelScore);
         }
     }
 
     static LevelScore getLevelScoreFromFile(int levelIndex)
     {
-        LevelScore levelScore = new LevelScore();
+        LevelScore levelScore;
         string fullPathToFile = LocalFriendsCreator.GetFullPathToSaveScoreFile(levelIndex);
         using (Stream file = new FileStream(fullPathToFile, FileMode.Open))
         {

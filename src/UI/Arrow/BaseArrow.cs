@@ -105,8 +105,6 @@ namespace UI.Arrow {
 		/// </summary>
 		void setArrowBackground() {
 
-			Sprite _spriteToBackgroundImage = null;
-
 			switch(_arrowType) {
 				case ARROW_TYPES.DOWN:
 

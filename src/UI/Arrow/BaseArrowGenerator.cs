@@ -72,9 +72,7 @@ namespace UI.Arrow {
 
 
 			// Passes true to include inactive children, so hidden arrows are destroyed too.
-			var ch = GetComponentsInChildren<BaseArrow>(true).ToList();
-
-			ch.ForEach(arrow => {
+			GetComponentsInChildren<BaseArrow>(true).ToList().ForEach(arrow => {
 
 					arrow.Dispose();
 			});

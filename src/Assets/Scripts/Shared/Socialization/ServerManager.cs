@@ -103,7 +103,6 @@ namespace Assets.Scripts.Shared.Socialization
             }
             try
             {
-                var data = Json.Deserialize(response.DataAsText) as Dictionary<string, object>;
                 var recordsTable = Json.Deserialize(response.DataAsText) as List<object>;
 
                 foreach (var record in recordsTable)
