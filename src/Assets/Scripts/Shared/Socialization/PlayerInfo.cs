@@ -10,12 +10,6 @@ namespace Assets.Scripts.Shared.Socialization
     /// </summary>
     public class PlayerInfo : UserInfo
     {
-        public PlayerInfo()
-        {
-            if (AvatarTexture == null)
-                AvatarTexture = new Texture2D((int) FacebookManager.AvatarSize.x, (int) FacebookManager.AvatarSize.y);
-        }
-
         public static bool IsPlayerSaveExist
         {
             get { return File.Exists(FullUserPathSave); }
@@ -41,10 +35,10 @@ namespace Assets.Scripts.Shared.Socialization
         {
             get
             {
-                if (!IsPlayer && !string.IsNullOrEmpty(FacebookUserID) && MonoSingleton<FacebookManager>.Instance != null && MonoSingleton<FacebookManager>.Instance.IsLoggedInPlugin)
-                    return FriendPathSave + FacebookUserID + ".xml";
                 if (IsPlayer)
                     return FullUserPathSave;
+                if (!string.IsNullOrEmpty(FacebookUserID) && MonoSingleton<FacebookManager>.Instance != null && MonoSingleton<FacebookManager>.Instance.IsLoggedInPlugin)
+                    return FriendPathSave + FacebookUserID + ".xml";
 
                 // Local rivals are stored one file per HardwareID, so HardwareID must be set
                 // before loading or saving.
